@@ -3,7 +3,6 @@ using GALREVAN.Communication.DB;
 using GALREVAN.Communication.Entities;
 using GALREVAN.Framework.Common;
 using LinqKit;
-using GALREVAN.Framework.DB.UnitOfWork;
 
 namespace GALREVAN.Communication.Business
 {

@@ -63,7 +63,10 @@ namespace GALREVAN.Communication.Business
             if (queryModel.ListTextSearch != null && queryModel.ListTextSearch.Any())
             {
                 var subSearchPredicate = LinqKit.PredicateBuilder.New<RateDetailEntity>();
-
+                foreach (var textSearch in queryModel.ListTextSearch)
+                {
+                    subSearchPredicate = subSearchPredicate.Or(x => x.RateContent.Contains(textSearch));
+                }
                 predicate = predicate.And(subSearchPredicate);
             }
 

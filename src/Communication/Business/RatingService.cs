@@ -97,7 +97,7 @@ namespace GALREVAN.Communication.Business
                 NumberOfPoint3 = rateDetails.Count(x => x.RatePoint == 3),
                 NumberOfPoint4 = rateDetails.Count(x => x.RatePoint == 4),
                 NumberOfPoint5 = rateDetails.Count(x => x.RatePoint == 5),
-                AvgPoint = rateDetails.Sum(x => x.RatePoint) / rateDetails.Count(),
+                AvgPoint = (double)rateDetails.Sum(x => x.RatePoint) / rateDetails.Count(),
             };
 
             await _rateSumaryRepository.SaveAsync(applicationId, summaryEntityToSave);

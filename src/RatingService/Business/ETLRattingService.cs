@@ -2,7 +2,6 @@ using Dapper;
 using Microsoft.EntityFrameworkCore;
 using GALREVAN.Communication.DB;
 using GALREVAN.Communication.Entities;
-using GALREVAN.Framework.Entities;
 using GALREVAN.RatingService.Models;
 using System;
 using System.Collections.Generic;
