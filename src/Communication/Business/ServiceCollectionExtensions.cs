@@ -19,6 +19,8 @@ namespace GALREVAN.Communication.Business
                 .AddScoped<IRateSummaryService, RateSummaryService>();
 
             services.AddScoped<IRatingService, RatingService>();
+            services.AddScoped<IETLRattingRepository, ETLRattingRepository>()
+                .AddScoped<IETLRattingService, ETLRattingService>();
 
             return services;
         }
