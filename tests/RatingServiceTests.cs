@@ -7,7 +7,6 @@ using GALREVAN.RatingService.Business;
 using Hangfire;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Hosting;
 
 namespace Security.Tests
 {
