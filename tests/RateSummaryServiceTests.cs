@@ -16,13 +16,13 @@ namespace Security.Tests
             {
                 var summaries = scope.ServiceProvider.GetRequiredService<IRateSummaryService>();
                 chair = await summaries.SaveAsync(_applicationId, new RateSummaryEntity { ObjectId = Guid.NewGuid(), ObjectType = "Product", ObjectDescription = "Red chair", NumberOfRate = 2 });
-                await summaries.SaveAsync(_applicationId, new RateSummaryEntity { ObjectId = Guid.NewGuid(), ObjectType = "Service", ObjectDescription = "Cleaning", NumberOfRate = 5 });
-                await summaries.SaveAsync(_applicationId, new RateSummaryEntity { ObjectId = Guid.NewGuid(), ObjectType = "Product", ObjectDescription = "Lamp", NumberOfRate = 1 });
+                await summaries.SaveAsync(_applicationId, new RateSummaryEntity { ObjectId = Guid.NewGuid(), ObjectType = "Service", ObjectDescription = "Cleaning", NumberOfRate = 5, LastModifiedOnDate = DateTime.Now.AddHours(-2) });
+                await summaries.SaveAsync(_applicationId, new RateSummaryEntity { ObjectId = Guid.NewGuid(), ObjectType = "Product", ObjectDescription = "Lamp", NumberOfRate = 1, LastModifiedOnDate = DateTime.Now.AddHours(-1) });
             }
             using (var scope = Services.Scope())
             {
                 await scope.ServiceProvider.GetRequiredService<IRateSummaryService>().SaveAsync(_applicationId,
-                    new RateSummaryEntity { Id = chair.Id, ObjectId = chair.ObjectId, ObjectType = "Product", ObjectDescription = "Blue chair", NumberOfRate = 3 });
+                    new RateSummaryEntity { Id = chair.Id, ObjectId = chair.ObjectId, ObjectType = "Product", ObjectDescription = "Blue chair", NumberOfRate = 3, LastModifiedOnDate = DateTime.Now });
             }
             using var readScope = Services.Scope();
             var service = readScope.ServiceProvider.GetRequiredService<IRateSummaryService>();
@@ -37,6 +37,7 @@ namespace Security.Tests
             Assert.Equal(new[] { "Blue chair", "Cleaning" }, await Descriptions(new RateSummaryQueryModel { ListTextSearch = new() { "chair", "Service" }, Sort = "NumberOfRate" }));
             Assert.Equal(new[] { "Lamp", "Blue chair" }, await Descriptions(new RateSummaryQueryModel { FullTextSearch = "Product", Sort = "NumberOfRate" }));
             Assert.Equal(new[] { "Blue chair" }, await Descriptions(new RateSummaryQueryModel { Sort = "NumberOfRate", PageSize = 1, CurrentPage = 2 }));
+            Assert.Equal(new[] { "Blue chair", "Lamp", "Cleaning" }, await Descriptions(new RateSummaryQueryModel()));
 
             using var deleteScope = Services.Scope();
             var deleting = deleteScope.ServiceProvider.GetRequiredService<IRateSummaryService>();

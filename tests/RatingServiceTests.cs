@@ -139,6 +139,7 @@ namespace Security.Tests
             Assert.Equal(new[] { 1, 4 }, await Points(new RateDetailQueryModel { ObjectIds = new() { object2, object3 }, Sort = "RatePoint" }));
             Assert.Equal(new[] { 3, 4, 5 }, await Points(new RateDetailQueryModel { Hour = 1, Sort = "RatePoint" }));
             Assert.Equal(new[] { 1, 4, 5 }, await Points(new RateDetailQueryModel { ListTextSearch = new() { "fast", "broken" }, Sort = "RatePoint" }));
+            Assert.Equal(new[] { 4, 1 }, await Points(new RateDetailQueryModel { ObjectIds = new() { object2, object3 } }));
 
             var page = await service.GetAllRatingDetailAsync(_applicationId, new RateDetailQueryModel { Sort = "-RatePoint", PageSize = 3, CurrentPage = 2 });
             Assert.Equal((4, 2, 1), (page.TotalRecords, page.TotalPages, page.NumberOfRecords));

@@ -66,7 +66,7 @@ namespace GALREVAN.Communication.Business
             var sort = string.Empty;
             if (string.IsNullOrWhiteSpace(queryModel.Sort) || queryModel.Sort.Equals("-LastModifiedOnDate"))
             {
-                predicate = predicate.OrderBy(x => x.LastModifiedOnDate);
+                predicate = predicate.OrderByDescending(x => x.LastModifiedOnDate);
             }
             else
             {
