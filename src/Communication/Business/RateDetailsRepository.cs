@@ -21,7 +21,7 @@ namespace GALREVAN.Communication.Business
             }
             else
             {
-                throw new ArgumentException("RateDetailNotFound");
+                throw new ArgumentException(IRateDetailsRepository.Message_NotFound);
             }
             await _dbContext.SaveChangesAsync();
             return rateDetail;
@@ -47,7 +47,7 @@ namespace GALREVAN.Communication.Business
             }
             else
             {
-                throw new ArgumentException("RateDetailNotFound");
+                throw new ArgumentException(IRateDetailsRepository.Message_NotFound);
             }
             await _dbContext.SaveChangesAsync();
             return rateDetail;

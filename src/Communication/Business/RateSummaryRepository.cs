@@ -23,7 +23,7 @@ namespace GALREVAN.Communication.Business
             }
             else
             {
-                throw new ArgumentException("RateSumaryNotFound");
+                throw new ArgumentException(IRateSummaryRepository.Message_NotFound);
             }
             await _dbContext.SaveChangesAsync();
             return rateDetail;
