@@ -16,17 +16,17 @@ namespace GALREVAN.Communication.Business
 
         public virtual async Task<RateSummaryEntity> DeleteAsync(Guid id)
         {
-            var rateDetail = await FindAsync(id);
-            if (rateDetail != null)
+            var rateSummary = await FindAsync(id);
+            if (rateSummary != null)
             {
-                _dbContext.RateSummary.Remove(rateDetail);
+                _dbContext.RateSummary.Remove(rateSummary);
             }
             else
             {
                 throw new ArgumentException(IRateSummaryRepository.Message_NotFound);
             }
             await _dbContext.SaveChangesAsync();
-            return rateDetail;
+            return rateSummary;
         }
 
         public virtual async Task<RateSummaryEntity> FindAsync(Guid id)
@@ -44,36 +44,36 @@ namespace GALREVAN.Communication.Business
             queryModel.PageSize = queryModel.PageSize.HasValue ? queryModel.PageSize.Value :20;
             queryModel.CurrentPage = queryModel.CurrentPage.HasValue ? queryModel.CurrentPage.Value : 1;
          
-              var predicate = _dbContext.RateSummary
+              var query = _dbContext.RateSummary
                 .Where(q => q.ApplicationId == applicationId);
 
             if (queryModel.ListTextSearch != null && queryModel.ListTextSearch.Any())
             {
-                var searchPredicator = LinqKit.PredicateBuilder.New<RateSummaryEntity>();
+                var searchPredicate = LinqKit.PredicateBuilder.New<RateSummaryEntity>();
                 foreach (var textSearch in queryModel.ListTextSearch)
                 {
-                    searchPredicator = searchPredicator.Or(q => q.ObjectDescription.Contains(textSearch) || q.ObjectType.Contains(textSearch));
+                    searchPredicate = searchPredicate.Or(q => q.ObjectDescription.Contains(textSearch) || q.ObjectType.Contains(textSearch));
                 }
-                predicate = predicate.Where(searchPredicator);
+                query = query.Where(searchPredicate);
             }
             if (!String.IsNullOrWhiteSpace(queryModel.FullTextSearch))
             {
                 var textSearch = queryModel.FullTextSearch;
-                predicate = predicate.Where(q => (q.ObjectDescription.Contains(textSearch) || q.ObjectType.Contains(textSearch)));
+                query = query.Where(q => (q.ObjectDescription.Contains(textSearch) || q.ObjectType.Contains(textSearch)));
 
             }
 
             var sort = string.Empty;
             if (string.IsNullOrWhiteSpace(queryModel.Sort) || queryModel.Sort.Equals("-LastModifiedOnDate"))
             {
-                predicate = predicate.OrderByDescending(x => x.LastModifiedOnDate);
+                query = query.OrderByDescending(x => x.LastModifiedOnDate);
             }
             else
             {
 
                 sort = queryModel.Sort;
             }
-            return await predicate.GetPagedAsync(queryModel.CurrentPage.Value, queryModel.PageSize.Value, sort);
+            return await query.GetPagedAsync(queryModel.CurrentPage.Value, queryModel.PageSize.Value, sort);
 
         }
         public virtual async Task<IEnumerable<RateSummaryEntity>> ListAsync(Guid applicationId, IEnumerable<Guid> objectIds)
