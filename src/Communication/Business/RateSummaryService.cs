@@ -5,38 +5,38 @@ namespace GALREVAN.Communication.Business
 {
     public class RateSummaryService : IRateSummaryService
     {
-        private readonly IRateSummaryRepository _rateSumaryEntityRepository;
+        private readonly IRateSummaryRepository _rateSummaryRepository;
         private readonly IRateDetailsRepository _rateDetailsRepository;
-        public RateSummaryService(IRateSummaryRepository rateSumaryEntityRepository, IRateDetailsRepository rateDetailsRepository)
+        public RateSummaryService(IRateSummaryRepository rateSummaryRepository, IRateDetailsRepository rateDetailsRepository)
         {
-            _rateSumaryEntityRepository = rateSumaryEntityRepository;
+            _rateSummaryRepository = rateSummaryRepository;
             _rateDetailsRepository = rateDetailsRepository;
         }
 
         public virtual async Task<RateSummaryEntity> DeleteAsync(Guid id)
         {
-            return await _rateSumaryEntityRepository.DeleteAsync(id);
+            return await _rateSummaryRepository.DeleteAsync(id);
         }
 
         public virtual async Task<RateSummaryEntity> FindAsync(Guid id)
         {
-            return await _rateSumaryEntityRepository.FindAsync(id);
+            return await _rateSummaryRepository.FindAsync(id);
         }
 
         public virtual async Task<RateSummaryEntity> FindByObjectIdAsync(Guid applicationId, Guid objectId)
         {
-            return await _rateSumaryEntityRepository.FindByObjectIdAsync(applicationId, objectId);
+            return await _rateSummaryRepository.FindByObjectIdAsync(applicationId, objectId);
         }
 
 
         public virtual async Task<Pagination<RateSummaryEntity>> GetPagedAsync(Guid applicationId, RateSummaryQueryModel queryModel)
         {
-            return await _rateSumaryEntityRepository.GetPagedAsync(applicationId, queryModel);
+            return await _rateSummaryRepository.GetPagedAsync(applicationId, queryModel);
         }
 
         public virtual async Task<RateSummaryEntity> SaveAsync(Guid applicationId, RateSummaryEntity rateSummaryEntity)
         {
-            return await _rateSumaryEntityRepository.SaveAsync(applicationId, rateSummaryEntity);
+            return await _rateSummaryRepository.SaveAsync(applicationId, rateSummaryEntity);
         }
     }
 }

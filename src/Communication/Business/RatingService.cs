@@ -12,17 +12,17 @@ namespace GALREVAN.Communication.Business
     public class RatingService : IRatingService
     {
         private readonly IRateDetailsRepository _rateDetailsRepository;
-        private readonly IRateSummaryRepository _rateSumaryRepository;
+        private readonly IRateSummaryRepository _rateSummaryRepository;
 
-        public RatingService(IRateDetailsRepository rateDetailsRepository, IRateSummaryRepository rateSumaryRepository)
+        public RatingService(IRateDetailsRepository rateDetailsRepository, IRateSummaryRepository rateSummaryRepository)
         {
             _rateDetailsRepository = rateDetailsRepository;
-            _rateSumaryRepository = rateSumaryRepository;
+            _rateSummaryRepository = rateSummaryRepository;
         }
 
         public virtual async Task<RatingSummaryResponseModel> FindAsync(Guid applicationId, Guid objectId)
         {
-            var result = await _rateSumaryRepository.FindByObjectIdAsync(applicationId, objectId);
+            var result = await _rateSummaryRepository.FindByObjectIdAsync(applicationId, objectId);
 
             return result.AutoMap<RateSummaryEntity, RatingSummaryResponseModel>();
         }
@@ -52,7 +52,7 @@ namespace GALREVAN.Communication.Business
 
         public virtual async Task<IEnumerable<RatingSummaryResponseModel>> ListAsync(Guid applicationId, IEnumerable<Guid> objectIds)
         {
-            var result = await _rateSumaryRepository.ListAsync(applicationId, objectIds);
+            var result = await _rateSummaryRepository.ListAsync(applicationId, objectIds);
 
             return result.ToList().AutoMap<RateSummaryEntity, RatingSummaryResponseModel>();
         }
@@ -100,7 +100,7 @@ namespace GALREVAN.Communication.Business
                 AvgPoint = (double)rateDetails.Sum(x => x.RatePoint) / rateDetails.Count(),
             };
 
-            await _rateSumaryRepository.SaveAsync(applicationId, summaryEntityToSave);
+            await _rateSummaryRepository.SaveAsync(applicationId, summaryEntityToSave);
         }
     }
 }
