@@ -14,17 +14,17 @@ namespace GALREVAN.RatingService.Business
     public class ETLRattingService : IETLRattingService
     {
         private readonly CommunicationDbContext _dbContext;
-        private readonly IETLRattingRepository _etLRattingRepository;
+        private readonly IETLRattingRepository _etlRattingRepository;
 
-        public ETLRattingService(CommunicationDbContext dbContext, IETLRattingRepository etLRattingRepository)
+        public ETLRattingService(CommunicationDbContext dbContext, IETLRattingRepository etlRattingRepository)
         {
             _dbContext = dbContext;
-            _etLRattingRepository = etLRattingRepository;
+            _etlRattingRepository = etlRattingRepository;
         }
 
         public async Task<IEnumerable<ETLRattingEntity>> ListAllAsync(Guid applicationId, ETLRattingQueryModel queryModel)
         {
-            return await _etLRattingRepository.ListAllAsync(applicationId, queryModel);
+            return await _etlRattingRepository.ListAllAsync(applicationId, queryModel);
         }
 
         public async Task<IEnumerable<ETLRattingEntity>> UpdateAllAsync(Guid applicationId)
@@ -40,7 +40,7 @@ namespace GALREVAN.RatingService.Business
 
             if (result.Any())
             {
-                await _etLRattingRepository.DeleteAllAsync(applicationId);
+                await _etlRattingRepository.DeleteAllAsync(applicationId);
                 result.ToList().ForEach(item => {
                     etlRattings.Add(new ETLRattingEntity
                     {
@@ -59,7 +59,7 @@ namespace GALREVAN.RatingService.Business
                         NumberOfPoint5 = item.NumberOfPoint5,
                     });
                 });
-                await _etLRattingRepository.SaveManyAsync(applicationId, etlRattings);
+                await _etlRattingRepository.SaveManyAsync(applicationId, etlRattings);
 
             }
             return etlRattings;
