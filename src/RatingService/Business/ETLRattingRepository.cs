@@ -35,7 +35,7 @@ namespace GALREVAN.RatingService.Business
                 list = list.Where(x=> x.CategoryType == queryModel.CategoryType).ToList();
             if(queryModel.ObjectIds != null && queryModel.ObjectIds.Any())
                 list = list.Where(x=> queryModel.ObjectIds.Contains(x.ObjectId)).ToList();
-            return list.ToList();
+            return list;
         }
 
         public async Task<IEnumerable<ETLRattingEntity>> SaveManyAsync(Guid applicationId, List<ETLRattingEntity> models)

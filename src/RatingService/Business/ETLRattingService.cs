@@ -36,7 +36,7 @@ namespace GALREVAN.RatingService.Business
             {
                 await conn.OpenAsync();
             }
-            var result = await conn.QueryAsync<ETLRattingResponseModel>("StatisticETLRatting", new { ApplicationId = applicationId }, commandType: CommandType.StoredProcedure); ;
+            var result = await conn.QueryAsync<ETLRattingResponseModel>("StatisticETLRatting", new { ApplicationId = applicationId }, commandType: CommandType.StoredProcedure);
 
             if (result.Any())
             {
